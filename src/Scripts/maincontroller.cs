@@ -83,6 +83,7 @@ public class maincontroller : MonoBehaviour
 		bgms[1].volume = inii;
 		
 		StopAllCoroutines();
+		StartCoroutine(StartPractice());
 	}
 	
 	public IEnumerator StartPractice()
