@@ -57,12 +57,7 @@ namespace UnityEngine
 			Input.mouseX = mouseX;
 			Input.mouseY = mouseY;
 			List<Routine> running = routines.ToList();
-			List<MonoBehaviour> behaviours = Object.FindObjectsOfType<MonoBehaviour>().ToList();
-			foreach (MonoBehaviour b in behaviours.Where(b => b.enabled && !b.started))
-			{
-				b.started = true;
-				Call(b, "Start");
-			}
+			List<MonoBehaviour> behaviours = StartDue();
 			foreach (MonoBehaviour b in behaviours)
 				if (b.started && b.isActiveAndEnabled)
 					Call(b, "Update");
@@ -74,6 +69,18 @@ namespace UnityEngine
 				Kill(g);
 			doomed.Clear();
 			Input.before = keys;
+		}
+
+		// Start on the enabled behaviours of active objects that have not had it; gives all those behaviours.
+		static List<MonoBehaviour> StartDue()
+		{
+			List<MonoBehaviour> behaviours = Object.FindObjectsOfType<MonoBehaviour>().ToList();
+			foreach (MonoBehaviour b in behaviours.Where(b => b.enabled && !b.started))
+			{
+				b.started = true;
+				Call(b, "Start");
+			}
+			return behaviours;
 		}
 
 		static void Kill(GameObject g)
@@ -113,9 +120,10 @@ namespace UnityEngine
 
 		internal static void Stop(Predicate<Routine> match) => routines.RemoveAll(match);
 
-		// The event system's part: a pointer event reaches the active and enabled handlers of an object.
+		// The event system's part, after Start as in a frame: a pointer event reaches the active and enabled handlers of an object.
 		public static void Point<T>(GameObject g, Action<T> handle)
 		{
+			StartDue();
 			foreach (Behaviour b in g.components.OfType<Behaviour>().Where(b => b.isActiveAndEnabled).ToList())
 				if (b is T handler)
 					handle(handler);

@@ -46,7 +46,7 @@ namespace UnityEngine
 		public float height = 2;
 		public bool isGrounded { get; private set; }
 		internal override Vector3 Size => new Vector3(1, height, 1);
-		public void Move(Vector3 motion) => isGrounded = motion.y < 0 && Physics.Move(this, motion)[1];
+		public void Move(Vector3 motion) => isGrounded = Physics.Move(this, motion)[1] && motion.y < 0;
 	}
 
 	public class Rigidbody : Component
