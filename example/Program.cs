@@ -76,7 +76,7 @@ public static class Program
 	}
 
 	static string Shown(TextMeshProUGUI tmp) => tmp.gameObject.activeSelf ? " " + tmp.gameObject.name + "=" + tmp.text : "";
-	static string Line(LineRenderer line) => line.gameObject.activeSelf ? Name(line.startColor) : "off";
+	static string Circle(LineRenderer circle) => circle.gameObject.activeSelf ? Name(circle.startColor) : "off";
 
 	static string Status()
 	{
@@ -99,7 +99,7 @@ public static class Program
 		s.Append(Shown(pr.shift_delay) + Shown(pr.e_delay) + Shown(pr.rightclick_delay));
 		s.Append(" shift=" + Name(pr.shift_icon.color) + " e=" + Name(pr.e_icon.color) + " rightclick=" + Name(pr.rightclick_icon.color));
 		s.Append(" esc=" + On(pm.ESCwindow.activeSelf) + " F1=" + On(pr.F1.activeSelf));
-		s.Append(" aim=" + V(pm.lineRenderer.GetPosition(1)) + " portal=" + Line(pm.portal_lineRenderer) + " ult=" + Line(pm.ult_lineRenderer) + " ulting=" + On(pm.Ulting));
+		s.Append(" aim=" + V(pm.lineRenderer.GetPosition(1)) + " portal=" + Circle(pm.portal_lineRenderer) + " ult=" + Circle(pm.ult_lineRenderer) + " ulting=" + On(pm.Ulting));
 		if (pm.nowportalmesh)
 			s.Append(" wall=" + pm.nowportalmesh.gameObject.layer + "/" + pm.nowportalmesh.material.name);
 		Image killimage = pr.botprefab.GetComponent<bot>().killimage;
