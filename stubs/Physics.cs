@@ -75,18 +75,20 @@ namespace UnityEngine
 		internal static bool[] Move(Collider body, Vector3 delta)
 		{
 			bool[] stopped = new bool[3];
+			var boxes = Colliders().OfType<BoxCollider>().Where(box => box != body && !box.isTrigger).Select(box => box.Bounds()).ToList();
 			for (int k = 0; k < 3; k++)
 			{
+				if (delta[k] == 0)
+					continue;
 				var before = body.Bounds();
 				float centre = (before.min[k] + before.max[k]) / 2, push = 0;
 				Vector3 step = Vector3.zero;
 				step[k] = delta[k];
 				body.transform.position += step;
 				var now = body.Bounds();
-				foreach (BoxCollider box in Colliders().OfType<BoxCollider>())
+				foreach (var b in boxes)
 				{
-					var b = box.Bounds();
-					if (box == body || box.isTrigger || !Overlap(now, b))
+					if (!Overlap(now, b))
 						continue;
 					if (delta[k] > 0 && b.min[k] >= centre)
 						push = Math.Min(push, b.min[k] - now.max[k]);
