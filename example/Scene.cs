@@ -48,7 +48,7 @@ public static class Scene
 		return button;
 	}
 
-	static GameObject Shot(string name, Transform hand, Vector3 position, float size, practice pr)
+	static GameObject Shot(string name, Transform hand, Vector3 position, float size)
 	{
 		GameObject g = Box(name, hand, position, Vector3.one * size, 8);
 		g.SetActive(false);
@@ -135,8 +135,8 @@ public static class Scene
 		pr.enemy = new List<GameObject>();
 		pr.bullet = new List<GameObject>();
 		pr.F1 = Obj("F1", room, Vector3.zero, false);
-		pm.bulletPrefab = Shot("bullet", pm.hand.transform, Vector3.zero, 0.2f, pr);
-		pm.bulletPrefab2 = Shot("melee", pm.hand.transform, Vector3.forward, 2, pr);
+		pm.bulletPrefab = Shot("bullet", pm.hand.transform, Vector3.zero, 0.2f);
+		pm.bulletPrefab2 = Shot("melee", pm.hand.transform, Vector3.forward, 2);
 		pm.bulletPrefab2.GetComponent<bullet>().melee = true;
 
 		GameObject b = Obj("bot", room, Vector3.zero, false);
