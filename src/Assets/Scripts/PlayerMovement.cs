@@ -618,8 +618,8 @@ public class PlayerMovement : MonoBehaviour
         GameObject bullet = Instantiate(bulletPrefab);
         bullet.transform.position = bulletPrefab.transform.position;
         Vector3 dirs = (lineRenderer.GetPosition(1) - bullet.transform.position).normalized;
-        bullet.GetComponent<global::bullet>().speed = dirs*12;
-        bullet.GetComponent<global::bullet>().dam = 25f;
+        bullet.GetComponent<bullet>().speed = dirs*12;
+        bullet.GetComponent<bullet>().dam = 25f;
         bullet.SetActive(true);
         t = 0f;
         while (t <= 1f)
