@@ -500,7 +500,7 @@ public class PlayerMovement : MonoBehaviour
                             preparingPortal = false;
                             Portaling = true;
                             Portaled = true;
-                            FitCylinderToFaceCircle(portal_Capsule.transform, centerWorld, normal, 1f, box);
+                            FitCylinderToFaceCircle(portal_Capsule.transform, centerWorld, normal, radius, box);
                             box.gameObject.layer = 11;
                             nowportalmesh = box.GetComponent<MeshRenderer>();
                             nowportalmesh.material = wall_portal;
