@@ -683,9 +683,9 @@ public class PlayerMovement : MonoBehaviour
         float t = 0f;
         while (t <= 1f)
         {
-            float z = ((-65f) * (1f - t) + (-8.1f) * t);
             float x = ((-65f) * (1f - t) + (-8.1f) * t);
-            hand.transform.localRotation = Quaternion.Euler(z, x, 51);
+            float y = ((-65f) * (1f - t) + (-8.1f) * t);
+            hand.transform.localRotation = Quaternion.Euler(x, y, 51);
             yield return null;
             t += Time.deltaTime * 6;
         }
@@ -708,11 +708,11 @@ public class PlayerMovement : MonoBehaviour
         t = 0f;
         while (t <= 1f)
         {
-            float z = -8.1f * (1f - t) + (-65) * t;
             float x = -8.1f * (1f - t) + (-65) * t;
-            float y = 1.5f * (1f - t) + (0.73f) * t;
-            hand.transform.localRotation = Quaternion.Euler(z, x, 51);
-            hand.transform.localPosition = new Vector3(0.52f, -0.4f, y);
+            float y = -8.1f * (1f - t) + (-65) * t;
+            float z = 1.5f * (1f - t) + (0.73f) * t;
+            hand.transform.localRotation = Quaternion.Euler(x, y, 51);
+            hand.transform.localPosition = new Vector3(0.52f, -0.4f, z);
             yield return null;
             t += Time.deltaTime * 6;
         }
