@@ -351,7 +351,7 @@ public class PlayerMovement : MonoBehaviour
         // 화면 중앙 발사
         Vector3 origin = fpsCamera.transform.position;
         Vector3 direction = fpsCamera.transform.forward;
-        Vector3 localHand = hand.transform.position;
+        Vector3 handPosition = hand.transform.position;
 
 
         Ray ray = new Ray(origin, direction);
@@ -360,13 +360,13 @@ public class PlayerMovement : MonoBehaviour
         if (Physics.Raycast(ray, out RaycastHit hit, maxDistance, hitLayer))
         {
 
-            lineRenderer.SetPosition(0, localHand);
+            lineRenderer.SetPosition(0, handPosition);
             lineRenderer.SetPosition(1, hit.point);
         }
         else
         {
             // 안 맞으면 최대거리 지점
-            lineRenderer.SetPosition(0, localHand);
+            lineRenderer.SetPosition(0, handPosition);
             lineRenderer.SetPosition(1, origin + direction * maxDistance);
 
         }
